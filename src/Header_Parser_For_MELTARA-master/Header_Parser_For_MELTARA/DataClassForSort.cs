@@ -1,0 +1,9 @@
+namespace Header_Parser_For_MELTARA
+{
+    class DataClassForSort
+    {
+        public DataClassForSort()
+        {
+        }
+    }
+}
