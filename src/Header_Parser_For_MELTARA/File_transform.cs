@@ -66,6 +66,8 @@ namespace Header_Parser_For_MELTARA
         public void StartTransformAndSave()
         {
             Find_Valid_Defined_Line_To_String_List();
+            if (FindingAddressFlag == false)
+                return;
             Parse_Valid_Defined_Line_To_String_List();
             Transfor_To_Data_Point_String_List();
             Transfor_To_HEX_String_List();
@@ -81,7 +83,7 @@ namespace Header_Parser_For_MELTARA
                 String strFileName = System.IO.Path.GetFileNameWithoutExtension(OriginalPathFileName_For_Transform);
                 String strFileExtension = System.IO.Path.GetExtension(OriginalPathFileName_For_Transform);
 
-                StreamWriter srWriter = new StreamWriter(strFilePath + "\\Prg_Parser_" + strFileName + strFileExtension);
+                StreamWriter srWriter = new StreamWriter(Path.Combine(strFilePath, "Prg_Parser_" + strFileName + strFileExtension));
 
                 srWriter.WriteLine("/////////////////////////////////////////////////////////////////////////// ");
                 srWriter.WriteLine("// ");
@@ -293,7 +295,7 @@ namespace Header_Parser_For_MELTARA
                 String strFilePath = System.IO.Path.GetDirectoryName(OriginalPathFileName_For_Transform);
                 String strFileName = System.IO.Path.GetFileNameWithoutExtension(OriginalPathFileName_For_Transform);
             
-                StreamWriter srWriter = new StreamWriter(strFilePath + "\\_" + strFileName + ".HEX");
+                StreamWriter srWriter = new StreamWriter(Path.Combine(strFilePath, "_" + strFileName + ".HEX"));
                 foreach (string str in HEXFileLineList)
                 {
                     srWriter.WriteLine(str);
@@ -333,6 +335,7 @@ namespace Header_Parser_For_MELTARA
         {
             Valid_Defined_Line_String_List = new List<string>();
             ExtraValid_Defined_Line_String_List = new List<string>();
+            FindingAddressFlag = false;
 
             string strStrLine;
             string strTitle1 = "";
@@ -544,7 +547,7 @@ namespace Header_Parser_For_MELTARA
                 DataTransforOffsetVarList.Add(strDataLine);
                 DataTransforOffsetValuesDataList.Add(strDataRemain);
                 DataTransforOffsetVarTypeList.Add("(unsigned char *)");
-
+                return;
             }
             else if (strDataMayBeType.Equals("str"))
             {

@@ -60,7 +60,7 @@ namespace Header_Parser_For_MELTARA
         {
             string LowerFileName = "";
             // Get the current directory.
-            string path = @".\";
+            string path = @"./";
             // Get the files in the directory.
             if (Directory.Exists(path))
             {
