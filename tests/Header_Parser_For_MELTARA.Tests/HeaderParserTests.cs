@@ -110,8 +110,6 @@ namespace Header_Parser_For_MELTARA.Tests
                 Directory.SetCurrentDirectory(previous);
             }
 
-            Assert.True(File.Exists(Path.Combine(folder, "_UserDefine_Good.HEX")));
-            Assert.True(File.Exists(Path.Combine(folder, "Prg_Parser_UserDefine_Good.h")));
             Assert.Equal(new[] { "Prg_Parser_UserDefine_Good.h", "UserDefine_Good.h", "UserDefine_NoAddress.h", "_UserDefine_Good.HEX", "other.h" },
                 Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
         }
