@@ -518,7 +518,7 @@ namespace Header_Parser_For_MELTARA
             {
                 try
                 {
-                    this.StringLength = Convert.ToInt16(strDataRemain);
+                    this.StringLength = Convert.ToInt16(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10);
                     strHex = Convert.ToString(this.StringLength, 16);
 
                     if (strHex.Length % 2 != 0)
@@ -592,12 +592,12 @@ namespace Header_Parser_For_MELTARA
                 if (strDataMayBeType.Equals("uint"))
                 {
                     DataTransforOffsetVarTypeList.Add("(unsigned int *)");
-                    strHex = Convert.ToString((int)Convert.ToUInt16(strDataRemain), 16);
+                    strHex = Convert.ToString((int)Convert.ToUInt16(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10), 16);
                 }
                 else
                 {
                     DataTransforOffsetVarTypeList.Add("(signed int *)");
-                    strHex = Convert.ToString(Convert.ToInt16(strDataRemain), 16);
+                    strHex = Convert.ToString(Convert.ToInt16(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10), 16);
                 }
 
                 if (strHex.Length > 4)
@@ -625,7 +625,7 @@ namespace Header_Parser_For_MELTARA
 
                 if (strDataMayBeType.Equals("uchar"))
                 {
-                    strHex = Convert.ToString(Convert.ToByte(strDataRemain), 16);
+                    strHex = Convert.ToString(Convert.ToByte(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10), 16);
                      DataTransforOffsetVarTypeList.Add("(unsigned char *)");
 
                      if (strHex.Length > 2)
@@ -650,7 +650,7 @@ namespace Header_Parser_For_MELTARA
                 {
 
                     DataTransforOffsetVarTypeList.Add("(signed char *)");
-                    strHex = Convert.ToString(Convert.ToSByte(strDataRemain), 16);
+                    strHex = Convert.ToString(Convert.ToSByte(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10), 16);
                      if (strHex.Length > 2)
                      {
                          if (strHex.StartsWith("f"))
@@ -686,12 +686,12 @@ namespace Header_Parser_For_MELTARA
                 if (strDataMayBeType.Equals("ulong"))
                 {
                     DataTransforOffsetVarTypeList.Add("(unsigned long *)");
-                    strHex = Convert.ToString(Convert.ToInt64(strDataRemain) & 0xFFFFFFFFL, 16);
+                    strHex = Convert.ToString(Convert.ToInt64(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10) & 0xFFFFFFFFL, 16);
                 }
                 else
                 {
                     DataTransforOffsetVarTypeList.Add("(signed long *)");
-                    strHex = Convert.ToString(Convert.ToInt32(strDataRemain), 16);
+                    strHex = Convert.ToString(Convert.ToInt32(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10), 16);
                 }
 
                 if (strHex.Length > 8)
@@ -742,6 +742,10 @@ namespace Header_Parser_For_MELTARA
                 strHex += Convert.ToString(Convert.ToInt16(bytes[3]), 16).PadLeft(2, '0');
 
                 this.DataTransforHEXList.Add(strHex.PadLeft(8, '0'));
+            }
+            else
+            {
+                return;
             }
 
             strTmp = strDataLine + "_Offset ";
@@ -820,7 +824,7 @@ namespace Header_Parser_For_MELTARA
                 CheckSum1 = 0;
 
                 strTmpHexData = (OrgStartAddress + howMuchStringPerLineCount).ToString();
-                string strOffset = System.Convert.ToString(System.Convert.ToInt16(strTmpHexData), 16);
+                string strOffset = System.Convert.ToString(System.Convert.ToUInt16(strTmpHexData), 16);
                 int EmptyCount = 4 - strOffset.Length;
 
                 strTmpHexData = "";

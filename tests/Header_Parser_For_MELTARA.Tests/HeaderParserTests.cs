@@ -82,6 +82,36 @@ namespace Header_Parser_For_MELTARA.Tests
         }
 
         [Fact]
+        public void Hex_Values_Address_Above_0x7FFF_And_Unsupported_Type_Are_Transformed()
+        {
+            string folder = New_Temp_Folder();
+            string header = Path.Combine(folder, "UserDefine_Hex.h");
+            File.WriteAllText(header,
+                "#define _ee_address_EE_START 0x9000\n" +
+                "#define _ee_str_len_N_LEN 0x04\n" +
+                "#define _ee_str_N \"AB\"\n" +
+                "#define _ee_uint_A 0x1234\n" +
+                "#define _ee_short_S 3\n" +
+                "#define _ee_int_B 0xFFFE\n" +
+                "#define _ee_uchar_C 0x7f\n" +
+                "#define _ee_char_D 0xff\n" +
+                "#define _ee_ulong_E 0xDEADBEEF\n" +
+                "#define _ee_long_F 0x10\n");
+
+            new File_transform(header).StartTransformAndSave();
+
+            // the short define is left out of the image and of the macros
+            Assert.Equal(new[]
+            {
+                ":1390000004414200001234fffe7fffdeadbeef00000010cd",
+                ":00000001FF",
+            }, File.ReadAllLines(Path.Combine(folder, "_UserDefine_Hex.HEX")));
+            string parsed = File.ReadAllText(Path.Combine(folder, "Prg_Parser_UserDefine_Hex.h"));
+            Assert.Contains("*((signed int *)(EE_START + B_Offset ))", parsed);
+            Assert.DoesNotContain("S_Offset", parsed);
+        }
+
+        [Fact]
         public void Folder_Run_Transforms_Each_UserDefine_Header_And_Reports_One_Without_Address()
         {
             string folder = New_Temp_Folder();
