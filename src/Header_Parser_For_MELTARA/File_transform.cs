@@ -497,6 +497,7 @@ namespace Header_Parser_For_MELTARA
 
             strDataRemain = strDataRemain.Replace('"', ' ');
             strDataRemain = strDataRemain.Trim();
+            int NumberBase = strDataRemain.StartsWith("0x") ? 16 : 10;
 
 
 
@@ -518,7 +519,7 @@ namespace Header_Parser_For_MELTARA
             {
                 try
                 {
-                    this.StringLength = Convert.ToInt16(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10);
+                    this.StringLength = Convert.ToInt16(strDataRemain, NumberBase);
                     strHex = Convert.ToString(this.StringLength, 16);
 
                     if (strHex.Length % 2 != 0)
@@ -592,12 +593,12 @@ namespace Header_Parser_For_MELTARA
                 if (strDataMayBeType.Equals("uint"))
                 {
                     DataTransforOffsetVarTypeList.Add("(unsigned int *)");
-                    strHex = Convert.ToString((int)Convert.ToUInt16(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10), 16);
+                    strHex = Convert.ToString((int)Convert.ToUInt16(strDataRemain, NumberBase), 16);
                 }
                 else
                 {
                     DataTransforOffsetVarTypeList.Add("(signed int *)");
-                    strHex = Convert.ToString(Convert.ToInt16(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10), 16);
+                    strHex = Convert.ToString(Convert.ToInt16(strDataRemain, NumberBase), 16);
                 }
 
                 if (strHex.Length > 4)
@@ -625,7 +626,7 @@ namespace Header_Parser_For_MELTARA
 
                 if (strDataMayBeType.Equals("uchar"))
                 {
-                    strHex = Convert.ToString(Convert.ToByte(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10), 16);
+                    strHex = Convert.ToString(Convert.ToByte(strDataRemain, NumberBase), 16);
                      DataTransforOffsetVarTypeList.Add("(unsigned char *)");
 
                      if (strHex.Length > 2)
@@ -650,7 +651,7 @@ namespace Header_Parser_For_MELTARA
                 {
 
                     DataTransforOffsetVarTypeList.Add("(signed char *)");
-                    strHex = Convert.ToString(Convert.ToSByte(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10), 16);
+                    strHex = Convert.ToString(Convert.ToSByte(strDataRemain, NumberBase), 16);
                      if (strHex.Length > 2)
                      {
                          if (strHex.StartsWith("f"))
@@ -686,12 +687,12 @@ namespace Header_Parser_For_MELTARA
                 if (strDataMayBeType.Equals("ulong"))
                 {
                     DataTransforOffsetVarTypeList.Add("(unsigned long *)");
-                    strHex = Convert.ToString(Convert.ToInt64(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10) & 0xFFFFFFFFL, 16);
+                    strHex = Convert.ToString(Convert.ToInt64(strDataRemain, NumberBase) & 0xFFFFFFFFL, 16);
                 }
                 else
                 {
                     DataTransforOffsetVarTypeList.Add("(signed long *)");
-                    strHex = Convert.ToString(Convert.ToInt32(strDataRemain, strDataRemain.StartsWith("0x") ? 16 : 10), 16);
+                    strHex = Convert.ToString(Convert.ToInt32(strDataRemain, NumberBase), 16);
                 }
 
                 if (strHex.Length > 8)
