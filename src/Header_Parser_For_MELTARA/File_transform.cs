@@ -349,7 +349,6 @@ namespace Header_Parser_For_MELTARA
             {
                 FileStream fsLoadTemplateFile = new FileStream(OriginalPathFileName_For_Transform, FileMode.Open);
                 StreamReader srReader = new StreamReader(fsLoadTemplateFile, Encoding.Default);
-                srReader = new StreamReader(fsLoadTemplateFile, Encoding.Default);
 
                 while (srReader.Peek() >= 0)
                 {
