@@ -592,7 +592,7 @@ namespace Header_Parser_For_MELTARA
                 if (strDataMayBeType.Equals("uint"))
                 {
                     DataTransforOffsetVarTypeList.Add("(unsigned int *)");
-                    strHex = Convert.ToString((int)Convert.ToUInt16(strDataRemain, NumberBase), 16);
+                    strHex = Convert.ToString(Convert.ToUInt16(strDataRemain, NumberBase), 16);
                 }
                 else
                 {
@@ -736,10 +736,10 @@ namespace Header_Parser_For_MELTARA
                 bytes[1] = *(fltPtr + 2);
                 bytes[0] = *(fltPtr + 3);
 
-                strHex = Convert.ToString(Convert.ToInt16(bytes[0]), 16).PadLeft(2, '0');
-                strHex += Convert.ToString(Convert.ToInt16(bytes[1]), 16).PadLeft(2, '0');
-                strHex += Convert.ToString(Convert.ToInt16(bytes[2]), 16).PadLeft(2, '0');
-                strHex += Convert.ToString(Convert.ToInt16(bytes[3]), 16).PadLeft(2, '0');
+                strHex = Convert.ToString(bytes[0], 16).PadLeft(2, '0');
+                strHex += Convert.ToString(bytes[1], 16).PadLeft(2, '0');
+                strHex += Convert.ToString(bytes[2], 16).PadLeft(2, '0');
+                strHex += Convert.ToString(bytes[3], 16).PadLeft(2, '0');
 
                 this.DataTransforHEXList.Add(strHex.PadLeft(8, '0'));
             }
@@ -823,8 +823,7 @@ namespace Header_Parser_For_MELTARA
             {
                 CheckSum1 = 0;
 
-                strTmpHexData = (OrgStartAddress + howMuchStringPerLineCount).ToString();
-                string strOffset = System.Convert.ToString(System.Convert.ToUInt16(strTmpHexData), 16);
+                string strOffset = System.Convert.ToString(System.Convert.ToUInt16(OrgStartAddress + howMuchStringPerLineCount), 16);
                 int EmptyCount = 4 - strOffset.Length;
 
                 strTmpHexData = "";
