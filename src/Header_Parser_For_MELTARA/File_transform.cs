@@ -781,8 +781,8 @@ namespace Header_Parser_For_MELTARA
             int colsHexString = 32; // Hex file 標準規格為每32 byte 一個段落
             string strStartSign = ":";
             int OrgStartAddress = DataStartAddressInDEC;
-            int CheckSum1 = 0;
-            string strCheckSum = ":00000001FF";
+            int CheckSum = 0;
+            string strEndOfFileRecord = ":00000001FF";
 
             int howMuchStringPerLine = colsHexString * 2;
             int  howMuchStringPerLineCount;
@@ -818,10 +818,10 @@ namespace Header_Parser_For_MELTARA
             }
 
             howMuchStringPerLineCount = 0;
-            int eachDataValuesIndex = 0;
+            int LineByteCount = 0;
             foreach (String strLine in HEXDataStringLineList)
             {
-                CheckSum1 = 0;
+                CheckSum = 0;
 
                 string strOffset = System.Convert.ToString(System.Convert.ToUInt16(OrgStartAddress + howMuchStringPerLineCount), 16);
                 int EmptyCount = 4 - strOffset.Length;
@@ -837,43 +837,43 @@ namespace Header_Parser_For_MELTARA
 
 
                 strTmpHexData = strOffsetAddress[0].ToString() + strOffsetAddress[1].ToString();
-                CheckSum1 += int.Parse(strTmpHexData, System.Globalization.NumberStyles.HexNumber);
+                CheckSum += int.Parse(strTmpHexData, System.Globalization.NumberStyles.HexNumber);
                 strTmpHexData = strOffsetAddress[2].ToString() + strOffsetAddress[3].ToString();
-                CheckSum1 += int.Parse(strTmpHexData, System.Globalization.NumberStyles.HexNumber);
+                CheckSum += int.Parse(strTmpHexData, System.Globalization.NumberStyles.HexNumber);
 
-                eachDataValuesIndex = 0;
+                LineByteCount = 0;
                 for (int j = 0; j < strLine.Length; j+=2)
                 {
                     strTmpHexData = strLine[j].ToString() + strLine[j+1].ToString();
-                    CheckSum1 += int.Parse(strTmpHexData, System.Globalization.NumberStyles.HexNumber);
-                    eachDataValuesIndex++;
+                    CheckSum += int.Parse(strTmpHexData, System.Globalization.NumberStyles.HexNumber);
+                    LineByteCount++;
                 }
 
-                CheckSum1 += eachDataValuesIndex;
-                TotalByteCount += eachDataValuesIndex;
+                CheckSum += LineByteCount;
+                TotalByteCount += LineByteCount;
 
-                string CheckSum2 = Convert.ToString(CheckSum1, 16);
+                string strCheckSum = Convert.ToString(CheckSum, 16);
 
-                CheckSum2 = CheckSum2.PadLeft(4, '0');
-                CheckSum2 = CheckSum2[CheckSum2.Length - 2].ToString() + CheckSum2[CheckSum2.Length - 1].ToString();
+                strCheckSum = strCheckSum.PadLeft(4, '0');
+                strCheckSum = strCheckSum[strCheckSum.Length - 2].ToString() + strCheckSum[strCheckSum.Length - 1].ToString();
 
-                if (CheckSum2.Equals("00") == false)
+                if (strCheckSum.Equals("00") == false)
                 {
-                    CheckSum1 = int.Parse(CheckSum2, System.Globalization.NumberStyles.HexNumber);
-                    CheckSum1 = 256 - CheckSum1;
-                    CheckSum2 = Convert.ToString(CheckSum1, 16);
-                    CheckSum2 = CheckSum2.PadLeft(2, '0');
+                    CheckSum = int.Parse(strCheckSum, System.Globalization.NumberStyles.HexNumber);
+                    CheckSum = 256 - CheckSum;
+                    strCheckSum = Convert.ToString(CheckSum, 16);
+                    strCheckSum = strCheckSum.PadLeft(2, '0');
                 }
                 string strStaticOffsetAddress = Convert.ToString(OrgStartAddress + howMuchStringPerLineCount,16);
                 strStaticOffsetAddress = strStaticOffsetAddress.PadLeft(4, '0');
-                string retStr = strStartSign +Convert.ToString(eachDataValuesIndex, 16).PadLeft(2, '0') + strStaticOffsetAddress + "00" + strLine + CheckSum2;
+                string retStr = strStartSign +Convert.ToString(LineByteCount, 16).PadLeft(2, '0') + strStaticOffsetAddress + "00" + strLine + strCheckSum;
 
    
                 HEXFileLineList.Add(retStr);
                 howMuchStringPerLineCount += colsHexString;
             }
 
-            HEXFileLineList.Add(strCheckSum);
+            HEXFileLineList.Add(strEndOfFileRecord);
             this.TotalMemorySize = TotalByteCount;
 
 
