@@ -342,7 +342,7 @@ namespace Header_Parser_For_MELTARA
             string strTitle2 = "";
 
 
-            String[] strFileLines;
+            String[] strLineWords;
 
 
             try
@@ -355,11 +355,11 @@ namespace Header_Parser_For_MELTARA
                     strStrLine = srReader.ReadLine();
                     strStrLine = HM_Utility_Function.StringTrim_Replace_EnterAndTab_CombineMultiSpaceToOne(strStrLine);
 
-                    strFileLines = strStrLine.Split(' ');
-                    if (strFileLines.Length > 2)
+                    strLineWords = strStrLine.Split(' ');
+                    if (strLineWords.Length > 2)
                     {
-                        strTitle1 = strFileLines[0].Trim();
-                        strTitle2 = strFileLines[1].Trim();
+                        strTitle1 = strLineWords[0].Trim();
+                        strTitle2 = strLineWords[1].Trim();
 
                         if (strTitle1.Equals(FindingValidLine_FirstTitle_String) && strTitle2.StartsWith(FindingValidLine_SecondTitle_String))
                         {
@@ -369,7 +369,7 @@ namespace Header_Parser_For_MELTARA
                                 strTitle2 = strTitle2.Replace(FindingValidLine_SecondTitle_String, "");
                                 strTitle2 = strTitle2.Replace("address_", "");
                                 this.DataSegmentAddressDefineString = strTitle2;
-                                this.DataSegmentAddressDefineValues = strFileLines[2].Trim();
+                                this.DataSegmentAddressDefineValues = strLineWords[2].Trim();
                                 if (this.DataSegmentAddressDefineValues.StartsWith("0x"))
                                 {
                                     strTitle2 = this.DataSegmentAddressDefineValues.Replace("0x", "");
@@ -428,7 +428,7 @@ namespace Header_Parser_For_MELTARA
             string strTitle2 = "";
 
 
-            String[] strFileLines;
+            String[] strLineWords;
 
             DataTransforOffsetLineList = new List<string>();
             DataTransforOffsetVarList = new List<string>();
@@ -454,11 +454,11 @@ namespace Header_Parser_For_MELTARA
 
 
 
-                strFileLines = strLine.Split(' ');
-                if (strFileLines.Length > 2)
+                strLineWords = strLine.Split(' ');
+                if (strLineWords.Length > 2)
                 {
-                    strTitle1 = strFileLines[0].Trim();
-                    strTitle2 = strFileLines[1].Trim();
+                    strTitle1 = strLineWords[0].Trim();
+                    strTitle2 = strLineWords[1].Trim();
 
                     if (strTitle1.Equals(FindingValidLine_FirstTitle_String) && strTitle2.StartsWith(FindingValidLine_SecondTitle_String))
                     {
